@@ -131,6 +131,8 @@ public class JobsTests
     [Fact]
     public void FHitchesAndUnhitchesOnlyNearTheHook()
     {
+        Program.Run("F");
+        Assert.Equal(0, Count("Update:"));
         Program.Load(1);
         Assert.Contains("tnpark 178", Program.Run("F"));
         Assert.True(Game.connected);

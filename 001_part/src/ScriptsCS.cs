@@ -40,9 +40,13 @@ public class Car : MonoBehaviour
     {
         if (CFInput.GetKeyDown(KeyCode.F))
         {
-            // Both a "guide" and a "hook" object must exist in the scene whenever F is pressed.
+            // A level without a trailer has no "guide" (or "hook") to hitch, so F does nothing there.
             GameObject guide = GameObject.FindGameObjectWithTag("guide");
             GameObject hook = GameObject.FindGameObjectWithTag("hook");
+            if (!guide || !hook)
+            {
+                return;
+            }
             float distanceBetween = 0;
             distanceBetween = Vector3.Distance(guide.transform.position, hook.transform.position);
             if (distanceBetween < 0.3f)
