@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using RuntimeServices = Boo.Lang.Runtime.RuntimeServices;
 
 [Serializable]
 public class Car : MonoBehaviour
@@ -70,14 +69,14 @@ public class Car : MonoBehaviour
         string tag = null;
         tag = col.gameObject.tag;
 
-        if (RuntimeServices.EqualityOperator(tag, "cone") ||
-           RuntimeServices.EqualityOperator(tag, "baricade") ||
-           RuntimeServices.EqualityOperator(tag, "crate") ||
-           RuntimeServices.EqualityOperator(tag, "fence") ||
-           RuntimeServices.EqualityOperator(tag, "pole") ||
-           RuntimeServices.EqualityOperator(tag, "wall") ||
-           RuntimeServices.EqualityOperator(tag, "block") ||
-           RuntimeServices.EqualityOperator(tag, "pipe"))
+        if (tag == "cone" ||
+           tag == "baricade" ||
+           tag == "crate" ||
+           tag == "fence" ||
+           tag == "pole" ||
+           tag == "wall" ||
+           tag == "block" ||
+           tag == "pipe")
         {
             ScoreFlash.Push("Bump");
             ScoreFlash.Push("-60 Seconds");
@@ -378,19 +377,19 @@ public class game : MonoBehaviour
         string formattedTime = null;
         if (min < 10)
         {
-            formattedTime = RuntimeServices.op_Addition(RuntimeServices.op_Addition("0", min.ToString()), ":");
+            formattedTime = "0" + min.ToString() + ":";
         }
         else
         {
-            formattedTime = RuntimeServices.op_Addition(min.ToString(), ":");
+            formattedTime = min.ToString() + ":";
         }
         if (sec < 10)
         {
-            formattedTime = RuntimeServices.op_Addition(RuntimeServices.op_Addition(formattedTime, "0"), sec.ToString());
+            formattedTime = formattedTime + "0" + sec.ToString();
         }
         else
         {
-            formattedTime = RuntimeServices.op_Addition(formattedTime, sec.ToString());
+            formattedTime = formattedTime + sec.ToString();
         }
         return formattedTime;
     }

@@ -1,19 +1,10 @@
-// Stand-ins for the outside code that the scripts call besides Unity: the UnityScript runtime (Boo),
-// the touch-control input plug-in (CFInput), the on-screen message plug-in (ScoreFlash), the in-app
-// purchase store (SIS.DBManager) and the ad service (ChartboostSDK). They print what they would show.
+// Stand-ins for the outside code that the scripts call besides Unity: the touch-control input
+// plug-in (CFInput), the on-screen message plug-in (ScoreFlash), the in-app purchase store
+// (SIS.DBManager) and the ad service (ChartboostSDK). They print what they would show.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static bool EqualityOperator(object lhs, object rhs) => Equals(lhs, rhs);
-        public static string op_Addition(string lhs, string rhs) => lhs + rhs;
-    }
-}
 
 namespace SIS
 {
