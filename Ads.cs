@@ -43,13 +43,13 @@ public class Ads : MonoBehaviour {
     if (Input.GetKeyUp(KeyCode.Escape)) {
       Application.Quit();
     }
-    if (CFInput.GetKeyDown((KeyCode) 'q')) {
+    if (CFInput.GetKeyDown(KeyCode.Q)) {
       // The last scene is the rating screen, so skipping wraps to 0 from the second-to-last scene
       // on; with 10 scenes, scenes 8 and 9 go to 0.
       var nextLevel = Application.loadedLevel >= Application.levelCount - 2 ? 0 : Application.loadedLevel + 1;
       Application.LoadLevel(nextLevel);
     }
-    if (CFInput.GetKeyDown((KeyCode) 'r')) {
+    if (CFInput.GetKeyDown(KeyCode.R)) {
       Application.LoadLevel(Application.loadedLevel);
     }
     if ( CFInput.GetButton("RateUs") ) {

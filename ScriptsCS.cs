@@ -46,8 +46,7 @@ public class Car : MonoBehaviour
             {
                 return;
             }
-            float distanceBetween = 0;
-            distanceBetween = Vector3.Distance(guide.transform.position, hook.transform.position);
+            float distanceBetween = Vector3.Distance(guide.transform.position, hook.transform.position);
             if (distanceBetween < 0.3f)
             {
                 // A kinematic guide is treated as hitched, so F toggles the connection, but only
@@ -66,8 +65,7 @@ public class Car : MonoBehaviour
 
     public virtual void OnCollisionEnter(Collision col)
     {
-        string tag = null;
-        tag = col.gameObject.tag;
+        string tag = col.gameObject.tag;
 
         if (tag == "cone" ||
            tag == "baricade" ||
@@ -148,8 +146,7 @@ public class game : MonoBehaviour
 
     public virtual void Start()
     {
-        GameObject trailer;
-        trailer = GameObject.FindGameObjectWithTag("trailer");
+        GameObject trailer = GameObject.FindGameObjectWithTag("trailer");
         // Whether a trailer exists decides if it must also be parked to win.
         if (trailer)
         {
@@ -161,8 +158,6 @@ public class game : MonoBehaviour
 
     public virtual void Update()
     {
-        bool areTraied;
-        areTraied = true;
         // Computed before this frame's decrement and truncated. For example, 125.7 gives min 2 and
         // sec 5, shown as "02:05".
         min = (int)(timeLeft / 60);
@@ -171,7 +166,7 @@ public class game : MonoBehaviour
         {
             if (timeLeft > 0)
             {
-                timeLeft = timeLeft - 1 * Time.deltaTime;
+                timeLeft = timeLeft - Time.deltaTime;
                 if (PlayerPrefs.GetInt("NoTimeLimit") == 1)
                 {
                     // NoTimeLimit pins the clock at 120 only while it is still positive, so a bump
@@ -191,7 +186,7 @@ public class game : MonoBehaviour
         {
             if (timer < timerDelay)
             {
-                timer += 1 * Time.deltaTime;
+                timer += Time.deltaTime;
             }
             else if (timer >= timerDelay)
             {
@@ -212,12 +207,12 @@ public class game : MonoBehaviour
         {
             // NextLevel runs again every frame while parked. It only sets flags, so repeats do not
             // restart the delay timer.
-            if ((carParked == areTraied) && (trailerParked == areTraied))
+            if (carParked && trailerParked)
             {
                 NextLevel();
             }
         }
-        else if (carParked == areTraied)
+        else if (carParked)
         {
             NextLevel();
         }
@@ -279,12 +274,8 @@ public class game : MonoBehaviour
 
     public virtual void LoadNewLevel()
     {
-        int highest;
-        highest = default(int);
-        int current;
-        current = default(int);
-        highest = Application.levelCount;
-        current = Application.loadedLevel;
+        int highest = Application.levelCount;
+        int current = Application.loadedLevel;
         // The last build index is levelCount - 1. After the last level it wraps to 0; with 5
         // levels, level 4 loads level 0.
         highest--;
@@ -374,7 +365,7 @@ public class game : MonoBehaviour
     /// </summary>
     public virtual string FormatTime()
     {
-        string formattedTime = null;
+        string formattedTime;
         if (min < 10)
         {
             formattedTime = "0" + min.ToString() + ":";
