@@ -115,7 +115,7 @@ public class game : MonoBehaviour
     private bool setTimer;
     private float timer;
     public float timerDelay;
-    private bool runTimer;
+    private bool runTimer = true;
     public float timeLeft;
     private int min;
     private int sec;
@@ -124,8 +124,6 @@ public class game : MonoBehaviour
     private bool outOfTime;
     private bool crashed;
     private bool cargoLost;
-
-    public game() => runTimer = true;
 
     private GameObject trailerObject;
     private GameObject carObject;
